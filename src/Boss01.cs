@@ -109,11 +109,11 @@ public class Boss01 : BossBase
                     {
                         // Direction is set to face the wall here, and OnTurn then flips it, so the
                         // boss ends up walking away from the wall.
-                        direction = -1;
+                        direction = 1;
                     }
                     else if (item.point.x < tr.position.x)
                     {
-                        direction = 1;
+                        direction = -1;
                     }
                     // This runs once per qualifying contact, so an even number of contacts in one
                     // collision cancels the turn.

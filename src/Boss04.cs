@@ -112,11 +112,11 @@ public class Boss04 : BossBase
                     {
                         // Direction is set to face the wall here, and OnTurn then flips it, so the
                         // boss ends up walking away from the wall.
-                        direction = -1;
+                        direction = 1;
                     }
                     else if (item.point.x < tr.position.x)
                     {
-                        direction = 1;
+                        direction = -1;
                     }
                     // This runs once per qualifying contact, so an even number of contacts in one
                     // collision cancels the turn.
@@ -193,6 +193,7 @@ public class Boss04 : BossBase
         // the start of the attack.
         GameObject meteorite = (GameObject)Instantiate(ballPrefab, transform.position + Vector3.up * 5f + Vector3.right * direction * 5f, Quaternion.identity);
         meteorite.rigidbody.velocity = Vector3.right * direction * ballForce;
+        meteorite.GetComponent<Boss04Meteorite>().SetTarget(PlayerControl.self.transform.position);
         meteorite.SetActive(true);
     }
 

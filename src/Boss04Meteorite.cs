@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Moves toward the target set with SetTarget and explodes on arrival; it stays at the origin until
-/// a target is set.
+/// Moves toward the target that the boss sets with SetTarget when it throws, and explodes on
+/// arrival.
 /// </summary>
 public class Boss04Meteorite : MonoBehaviour
 {

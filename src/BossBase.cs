@@ -117,9 +117,9 @@ public class BossBase : MonoBehaviour
         if (!trigger.enabled)
         {
             deadFadeTime -= Time.deltaTime;
-            // The win sequence runs once the death animation passes 80 percent or deadFadeTime
-            // runs out, and repeats on every step after that until the object is destroyed.
-            if (((info.IsTag("Dead") && info.normalizedTime > 0.8f) || deadFadeTime < 0f))
+            // The win sequence runs once, when the death animation passes 80 percent or
+            // deadFadeTime runs out; hiding the monster marks it done.
+            if (monster.activeSelf && ((info.IsTag("Dead") && info.normalizedTime > 0.8f) || deadFadeTime < 0f))
             {
                 monster.SetActive(false);
                 if (null != effect)
@@ -129,7 +129,7 @@ public class BossBase : MonoBehaviour
                 }
                 PlayerControl.self.transform.position = winCamera.transform.position;
 
-                TSingleton<TmpRecordMgr>.Instance.playerStat.enemy++;
+                TSingleton<TmpRecordMgr>.Instance.playerStat.Enemy++;
 
                 PlayerControl.self.GameComplete();
                 PlayPanel.self.GameComplete();
@@ -296,9 +296,8 @@ public class BossBase : MonoBehaviour
                 generatedMonsters.RemoveAt(i);
             }
         }
-        // The check is strictly greater, so up to generateLimited + 1 minions can be alive at
-        // once.
-        if (generatedMonsters.size > generateLimited)
+        // No more than generateLimited minions are alive at once.
+        if (generatedMonsters.size >= generateLimited)
         {
             return;
         }

@@ -623,7 +623,7 @@ public class PlayerControl : MonoBehaviour {
                     audio.Play();
             }
             attackEmitter.Emit();
-        } else if (audio.isPlaying && audio.clip == manAttackSound) {
+        } else if (audio.isPlaying && audio.clip == bearAttackSound) {
             audio.Stop();
             audio.clip = null;
         }
@@ -792,9 +792,7 @@ public class PlayerControl : MonoBehaviour {
                         }
                         if (hits[i].transform.gameObject.layer == Layer.backgroundIndex)
                         {
-                            // Background bodies are pushed by velocity, which is never assigned
-                            // here and so stays zero.
-                            hits[i].rigidbody.AddForce(velocity);
+                            hits[i].rigidbody.AddForce(rigidbody.velocity);
                         }
                     }
 
@@ -1168,6 +1166,7 @@ public class PlayerControl : MonoBehaviour {
                 selfPet = (GameObject)Instantiate(petFbx[curPet - 1].level3);
                 break;
         }
+        pet = selfPet;
         selfPet.transform.parent = petPosition.transform;
         selfPet.SetActive(true);
         selfPet.transform.localRotation = new Quaternion(0.0f, 0.0f, 0.0f, 1.0f);

@@ -1,0 +1,12 @@
+public enum eGameState
+{
+    init,
+    running,
+    dead,
+    mission_complete
+}
+
+public static class GameState
+{
+    public static eGameState state;
+}
