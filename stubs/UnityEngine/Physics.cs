@@ -1,5 +1,6 @@
 // Stand-in for Unity's physics (not Unity itself): colliders are axis-aligned boxes; there is no
-// solver, no gravity and no push-out. Queries and contact messages work over those boxes.
+// solver, no gravity and no push-out: a moving body only stops at a static collider's face.
+// Queries and contact messages work over those boxes.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -75,10 +76,14 @@ namespace UnityEngine
             set { transform.position = value; }
         }
 
+        internal Vector3? moveTo;
+
         // Mass 1: a force changes the velocity by force * deltaTime.
         public void AddForce(Vector3 force) { velocity += force * Time.deltaTime; }
         public void AddForce(float x, float y, float z) { AddForce(new Vector3(x, y, z)); }
-        public void MovePosition(Vector3 p) { transform.position = p; }
+
+        // The body moves there in the next physics step.
+        public void MovePosition(Vector3 p) { moveTo = p; }
         public bool IsSleeping() { return false; }
         public void WakeUp() { }
     }
@@ -220,14 +225,32 @@ namespace UnityEngine
             touching.Clear();
         }
 
-        // One physics step: bodies move by their velocity, then overlapping pairs get their messages.
+        // One physics step: bodies move, then overlapping pairs get their messages.
         internal static void Step()
         {
-            foreach (Rigidbody r in Host.SceneObjects().Where(g => g.activeInHierarchy).Select(g => g.rigidbody).Where(r => r != null && !r.isKinematic).ToList())
-            {
-                r.transform.position += r.velocity * Time.deltaTime;
-            }
             List<Collider> all = Colliders().ToList();
+            foreach (Rigidbody r in Host.SceneObjects().Where(g => g.activeInHierarchy).Select(g => g.rigidbody).Where(r => r != null).ToList())
+            {
+                Vector3 move = (r.moveTo.HasValue ? r.moveTo.Value - r.position : Vector3.zero) + (r.isKinematic ? Vector3.zero : r.velocity * Time.deltaTime);
+                r.moveTo = null;
+                for (int i = 0; i < 3 && !r.isKinematic; i++)
+                {
+                    float d = Get(move, i);
+                    foreach (Collider c in all.Where(c => !c.isTrigger && c.gameObject == r.gameObject))
+                    {
+                        foreach (Collider s in all.Where(s => !s.isTrigger && s.attachedRigidbody == null))
+                        {
+                            d = Stop(c.bounds, s.bounds, i, d, r);
+                        }
+                    }
+                    Set(ref move, i, d);
+                    r.transform.position += Axis(i) * d;
+                }
+                if (r.isKinematic)
+                {
+                    r.transform.position += move;
+                }
+            }
             HashSet<Tuple<Collider, Collider>> now = new HashSet<Tuple<Collider, Collider>>();
             List<Action> messages = new List<Action>();
             for (int i = 0; i < all.Count; i++)
@@ -272,6 +295,37 @@ namespace UnityEngine
             }
         }
 
+        static Vector3 Axis(int i) { return i == 0 ? Vector3.right : (i == 1 ? Vector3.up : Vector3.forward); }
+
+        // No push-out, but a body's move stops at the face of a collider without a rigidbody that it
+        // would otherwise enter; the body's velocity along that axis stops too.
+        static float Stop(Bounds a, Bounds b, int axis, float d, Rigidbody r)
+        {
+            for (int j = 0; j < 3; j++)
+            {
+                if (Get(a.max, j) <= Get(b.min, j) + 1e-4f || Get(b.max, j) <= Get(a.min, j) + 1e-4f)
+                {
+                    if (j != axis)
+                    {
+                        return d;
+                    }
+                }
+                else if (j == axis)
+                {
+                    return d;
+                }
+            }
+            float limit = d > 0 ? Math.Max(0f, Get(b.min, axis) - Get(a.max, axis)) : Math.Min(0f, Get(b.max, axis) - Get(a.min, axis));
+            if (Math.Abs(limit) < Math.Abs(d) && (d > 0) == (Get(b.center, axis) > Get(a.center, axis)))
+            {
+                Vector3 v = r.velocity;
+                Set(ref v, axis, 0f);
+                r.velocity = v;
+                return limit;
+            }
+            return d;
+        }
+
         static void Send(Collider a, Collider b, string message)
         {
             bool trigger = message.StartsWith("OnTrigger");
@@ -280,13 +334,13 @@ namespace UnityEngine
         }
 
         // The contact seen by self: the point of the other's box nearest self's position, and the
-        // normal of the other's face nearest that point.
+        // normal of the other's face nearest that point (x and y faces: the game is 2.5D).
         static Collision Contact(Collider self, Collider other)
         {
             Bounds b = other.bounds;
             Vector3 p = b.ClosestPoint(self.transform.position);
-            Vector3[] normals = { Vector3.up, Vector3.down, Vector3.right, Vector3.left, Vector3.forward, -Vector3.forward };
-            float[] gaps = { b.max.y - p.y, p.y - b.min.y, b.max.x - p.x, p.x - b.min.x, b.max.z - p.z, p.z - b.min.z };
+            Vector3[] normals = { Vector3.up, Vector3.down, Vector3.right, Vector3.left };
+            float[] gaps = { b.max.y - p.y, p.y - b.min.y, b.max.x - p.x, p.x - b.min.x };
             int best = Array.IndexOf(gaps, gaps.Min());
             return new Collision { collider = other, contacts = new[] { new ContactPoint { point = p, normal = normals[best] } } };
         }
