@@ -23,10 +23,12 @@ namespace UnityEngine
             return objects.Where(g => g.inScene && !g.destroyed).ToList();
         }
 
-        // Empties the scene and the assets, and resets time, input, PlayerPrefs and the random seed.
+        // Unloads the scene as Unity does (OnDisable, OnDestroy), drops the assets, and resets time,
+        // input, PlayerPrefs and the random seed.
         public static void Reset()
         {
-            foreach (GameObject g in objects.Concat(assets.Values.OfType<GameObject>()))
+            objects.Where(g => g.transform.parent == null).ToList().ForEach(DestroyNow);
+            foreach (GameObject g in assets.Values.OfType<GameObject>())
             {
                 Subtree(g).ForEach(o => { o.destroyed = true; o.components.ForEach(c => c.destroyed = true); });
             }

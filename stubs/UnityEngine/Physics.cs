@@ -252,7 +252,7 @@ namespace UnityEngine
                 }
             }
             HashSet<Tuple<Collider, Collider>> now = new HashSet<Tuple<Collider, Collider>>();
-            List<Action> messages = new List<Action>();
+            List<Tuple<bool, Action>> messages = new List<Tuple<bool, Action>>();
             for (int i = 0; i < all.Count; i++)
             {
                 for (int j = i + 1; j < all.Count; j++)
@@ -270,12 +270,12 @@ namespace UnityEngine
                     {
                         if (enter)
                         {
-                            messages.Add(() => Send(a, b, "OnTriggerEnter"));
+                            messages.Add(Tuple.Create(false, (Action)(() => Send(a, b, "OnTriggerEnter"))));
                         }
                     }
                     else
                     {
-                        messages.Add(() => Send(a, b, enter ? "OnCollisionEnter" : "OnCollisionStay"));
+                        messages.Add(Tuple.Create(true, (Action)(() => Send(a, b, enter ? "OnCollisionEnter" : "OnCollisionStay"))));
                     }
                 }
             }
@@ -285,13 +285,15 @@ namespace UnityEngine
                 // As in Unity, a collider that was disabled, deactivated or destroyed sends no exit.
                 if (all.Contains(a) && all.Contains(b))
                 {
-                    messages.Add(() => Send(a, b, a.isTrigger || b.isTrigger ? "OnTriggerExit" : "OnCollisionExit"));
+                    bool trigger = a.isTrigger || b.isTrigger;
+                    messages.Add(Tuple.Create(!trigger, (Action)(() => Send(a, b, trigger ? "OnTriggerExit" : "OnCollisionExit"))));
                 }
             }
             touching = now;
-            foreach (Action m in messages)
+            // As in Unity, trigger messages go before collision messages.
+            foreach (Tuple<bool, Action> m in messages.OrderBy(m => m.Item1))
             {
-                m();
+                m.Item2();
             }
         }
 
