@@ -3,11 +3,6 @@ using Xunit;
 
 public class MonsterTests : SceneTest
 {
-    static void TurnTrigger(float x)
-    {
-        Level.Box(Level.Make("turn", new Vector3(x, 0f, 0f), null, Layer.TurnTriggerIndex), new Vector3(0f, 1f, 0f), new Vector3(0.5f, 2f, 1f), true);
-    }
-
     [Fact]
     public void APatrolTurnsAtATurnTriggerAndAChaserHeadsForThePlayerInSight()
     {

@@ -19,6 +19,11 @@ public abstract class SceneTest
         return Object.FindObjectsOfType(typeof(Transform)).Count(t => t.name == name);
     }
 
+    protected static void TurnTrigger(float x)
+    {
+        Level.Box(Level.Make("turn", new Vector3(x, 0f, 0f), null, Layer.TurnTriggerIndex), new Vector3(0f, 1f, 0f), new Vector3(0.5f, 4f, 1f), true);
+    }
+
     protected static int Played(AudioSource audio, AudioClip clip)
     {
         return audio.oneShots.Count(c => c == clip);
@@ -93,6 +98,19 @@ public class PlayerTests : SceneTest
         Assert.True(player.isGrounded);
         Assert.Equal(0f, player.transform.position.y, 3);
         Assert.Equal(1, Played(player.audio, player.fallGroundSound));
+    }
+
+    [Fact]
+    public void FallingFastOntoABackgroundBodyPushesItDown()
+    {
+        Level.Base();
+        GameObject body = Level.Make("crate", new Vector3(0f, 20f, 0f), null, Layer.backgroundIndex);
+        body.AddComponent<Rigidbody>();
+        Level.Box(body, Vector3.zero, Vector3.one * 2f);
+        PlayerControl player = Level.Play();
+        player.transform.position = new Vector3(0f, 30f, 0f);
+        Host.Seconds(1f);
+        Assert.True(body.rigidbody.velocity.y < -0.1f);
     }
 
     [Fact]
