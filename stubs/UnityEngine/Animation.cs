@@ -13,7 +13,6 @@ namespace UnityEngine
         public int nameHash { get { return fullHash; } }
         public float normalizedTime { get { return time; } }
         public bool IsTag(string tag) { return tagHash == Animator.StringToHash(tag); }
-        public bool IsName(string n) { return fullHash == Animator.StringToHash(n); }
     }
 
     public class Animator : Behaviour

@@ -57,8 +57,6 @@ namespace UnityEngine
             return new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
         }
 
-        public static float Dot(Vector3 a, Vector3 b) { return a.x * b.x + a.y * b.y + a.z * b.z; }
-
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t)
         {
             t = Mathf.Clamp01(t);
@@ -183,7 +181,6 @@ namespace UnityEngine
         public const float Rad2Deg = (float)(180.0 / Math.PI);
 
         public static float Abs(float f) { return Math.Abs(f); }
-        public static int Abs(int i) { return Math.Abs(i); }
         public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
         public static float Sin(float f) { return (float)Math.Sin(f); }
         public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
@@ -216,7 +213,6 @@ namespace UnityEngine
         }
 
         public static int Range(int min, int max) { return max <= min ? min : random.Next(min, max); }
-        public static float Range(float min, float max) { return min + (float)random.NextDouble() * (max - min); }
     }
 
     public struct Color
@@ -265,7 +261,6 @@ namespace UnityEngine
 
         public Vector3 min { get { return center - extents; } }
         public Vector3 max { get { return center + extents; } }
-        public Vector3 size { get { return extents * 2f; } }
 
         public Vector3 ClosestPoint(Vector3 p)
         {

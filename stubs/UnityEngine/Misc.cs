@@ -30,17 +30,13 @@ namespace UnityEngine
 
     public class ParticleEmitter : Component
     {
-        // For the host: how many particles were emitted.
-        public int emitted;
-
-        public void Emit() { emitted++; }
-        public void Emit(int count) { emitted += count; }
+        public void Emit() { }
+        public void Emit(int count) { }
     }
 
     public class ParticleSystem : Component
     {
-        public bool isPlaying { get; private set; }
-        public void Play(bool withChildren) { isPlaying = true; }
+        public void Play(bool withChildren) { }
     }
 
     public class Camera : Behaviour

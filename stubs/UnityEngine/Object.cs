@@ -247,15 +247,13 @@ namespace UnityEngine
         }
     }
 
-    public class YieldInstruction { }
-
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         Vector3 lp;
         Quaternion lr = Quaternion.identity;
@@ -329,6 +327,5 @@ namespace UnityEngine
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
         public Transform FindChild(string n) { return children.FirstOrDefault(c => c.name == n); }
-        public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
     }
 }
