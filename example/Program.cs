@@ -12,7 +12,7 @@ public static class Program
     static void Print(string step)
     {
         PlayerStat stat = TmpRecordMgr.Instance.playerStat;
-        Console.WriteLine("{0,-34} state {1,-16} HP {2}  position {3}  score {4}  enemies {5}  nuts {6}",
+        Console.WriteLine("{0,-40} state {1,-16} HP {2}  position {3}  score {4}  enemies {5}  nuts {6}",
             step, GameState.state, player.HP, player.transform.position, stat.Score, stat.Enemy, stat.NutCount);
     }
 

@@ -84,9 +84,9 @@ public class Monster : MonoBehaviour {
 		// current state
 		AnimatorStateInfo info = animator.GetCurrentAnimatorStateInfo(0);
 		
-		// Dead branch. The body is hidden, and one big coin dropped, once a state tagged Dead passes
-		// 80% of its length, and the object is destroyed when deadFadeTime drops below zero. Nothing past this return
-		// runs while dead.
+		// Dead branch. The body is hidden, and one big coin dropped, once a state tagged Dead
+		// passes 80% of its length, and the object is destroyed when deadFadeTime drops below
+		// zero. Nothing past this return runs while dead.
 		if (!trigger.enabled) {
 			if (info.IsTag("Dead") && info.normalizedTime > 0.8f && monster.activeSelf) {
 	            monster.SetActive(false);
