@@ -233,7 +233,7 @@ namespace UnityEngine
                 for (Type t = b.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
                 {
                     list.AddRange(t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                        .Where(m => m.Name == name && m.GetParameters().Length <= 1 && !list.Any(d => d.GetBaseDefinition() == m.GetBaseDefinition() || d.GetParameters().Length == m.GetParameters().Length)));
+                        .Where(m => m.Name == name && m.GetParameters().Length <= 1 && !list.Any(d => d.GetParameters().Length == m.GetParameters().Length)));
                 }
                 methods[key] = found = list.ToArray();
             }

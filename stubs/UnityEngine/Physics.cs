@@ -229,6 +229,7 @@ namespace UnityEngine
         internal static void Step()
         {
             List<Collider> all = Colliders().ToList();
+            List<Collider> statics = all.Where(s => !s.isTrigger && s.attachedRigidbody == null).ToList();
             foreach (Rigidbody r in Host.SceneObjects().Where(g => g.activeInHierarchy).Select(g => g.rigidbody).Where(r => r != null).ToList())
             {
                 Vector3 move = (r.moveTo.HasValue ? r.moveTo.Value - r.position : Vector3.zero) + (r.isKinematic ? Vector3.zero : r.velocity * Time.deltaTime);
@@ -238,7 +239,7 @@ namespace UnityEngine
                     float d = Get(move, i);
                     foreach (Collider c in all.Where(c => !c.isTrigger && c.gameObject == r.gameObject))
                     {
-                        foreach (Collider s in all.Where(s => !s.isTrigger && s.attachedRigidbody == null))
+                        foreach (Collider s in statics)
                         {
                             d = Stop(c.bounds, s.bounds, i, d, r);
                         }
