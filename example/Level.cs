@@ -127,7 +127,7 @@ public static class Level
     {
         GameObject role = Make("Role" + roleId, Vector3.zero, null, Layer.playerIndex);
         Capsule(role, 0.5f, 2f);
-        role.AddComponent<Rigidbody>();
+        role.AddComponent<Rigidbody>().useGravity = false;
         role.AddComponent<AudioSource>();
         Animator(role, "Base Layer.Idle", "Base Layer.Attack", "Base Layer.Jump", "Base Layer.Double Jump", "Base Layer.jump_air",
             "Base Layer.GuangtouDead", "Base Layer.Flight", "throw.throw", "Base Layer.XiongdaDead");
@@ -142,6 +142,7 @@ public static class Level
         player.attackEffect = Make("attack effect", Vector3.zero, role);
         player.throwInterval = 0.3f;
         player.throwPrefab = Prefab("nut", true);
+        player.throwPrefab.AddComponent<ThrowNut>();
         player.throwShift = new Vector3(1f, 1f, 0f);
         player.throwDirection = new Vector3(1f, 0.5f, 0f);
         player.throwForce = 20f;
@@ -183,6 +184,7 @@ public static class Level
         monster.monster = Make("body", Vector3.zero, go);
         Animator animator = Animator(monster.monster, "Base Layer.Walk", "Base Layer.Hurt", "Base Layer.Dead");
         animator.AddTransition("IsHurt", "Base Layer.Hurt");
+        animator.AddTransition("IsHurt", "Base Layer.Walk", false);
         foreach (string hit in new[] { "IsDead", "IsHitLeft", "IsHitRight" })
         {
             animator.AddTransition(hit, "Base Layer.Dead");

@@ -34,7 +34,7 @@ public class Boss07Platform : MonoBehaviour
         }
         boss.SetActive(true);
         boss07.SetDir(dir);
-        Vector3 target = spotTrans.position + Vector3.up * 50f;
+        Vector3 target = spotTrans.position + Vector3.down * 50f;
         transform.position = target;
         while (transform.position != spotTrans.position)
         {

@@ -67,9 +67,9 @@ public class Crow : MonoBehaviour {
 
     IEnumerator waitForTime() {
 		yield return new WaitForSeconds(waittime);
-		// After the wait the crow returns if it is hidden, or if the react animation is stuck and
-		// the player has not come back.
-		if(!body.activeSelf || (!animation.isPlaying && isFlyin && flag)) {
+		// Unless the player has come back, after the wait the crow returns if it is hidden or if
+		// the react animation is stuck.
+		if(flag && (!body.activeSelf || (!animation.isPlaying && isFlyin))) {
 			body.SetActive(true);
 			GameTools.PlayEff(audio, outSound);
 			animation.Play(flyout);

@@ -261,6 +261,13 @@ public class Monster : MonoBehaviour {
 	public void ResetState() {
 		transform.position = startPosition;
 		gameObject.SetActive(true);
+		monster.SetActive(true);
+		if (effect) effect.SetActive(false);
+		hp = maxHP;
+		isHurt = false;
+		animator.SetBool(hurtHash, false);
+		animator.SetBool(hitLeftHash, false);
+		animator.SetBool(hitRightHash, false);
 		animator.SetBool(deadHash, false);
 		animator.Play(walkHash);
 		trigger.enabled = true;

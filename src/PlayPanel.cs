@@ -21,6 +21,13 @@ public class PlayPanel : MonoBehaviour
         self = this;
     }
 
+    // Hearts, nuts and score follow the run: heals and kills change them too.
+    void Update()
+    {
+        UpdateUI();
+        UpdateBlood(false);
+    }
+
     public void UpdateUI()
     {
         nutLabel.text = TmpRecordMgr.Instance.playerStat.NutCount.ToString();

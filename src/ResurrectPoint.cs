@@ -22,7 +22,9 @@ public class ResurrectPoint : MonoBehaviour
         }
         foreach (Monster monster in monsters)
         {
-            resetAction += monster.ResetState;
+            // A monster destroyed after its fade stays gone.
+            Monster held = monster;
+            resetAction += () => { if (held != null) held.ResetState(); };
         }
     }
 

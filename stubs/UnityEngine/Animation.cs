@@ -25,6 +25,7 @@ namespace UnityEngine
 
         List<State> states = new List<State>();
         Dictionary<int, State> transitions = new Dictionary<int, State>();
+        Dictionary<int, State> falseTransitions = new Dictionary<int, State>();
         Dictionary<int, float> values = new Dictionary<int, float>();
         State current;
         float time;
@@ -53,10 +54,11 @@ namespace UnityEngine
             }
         }
 
-        // For the host: a Bool or Trigger parameter that, when set, moves to a state.
-        public void AddTransition(string parameter, string fullName)
+        // For the host: a Bool or Trigger parameter that, when set, moves to a state; with
+        // whenSet false, a Bool that moves there when set false.
+        public void AddTransition(string parameter, string fullName, bool whenSet = true)
         {
-            transitions[StringToHash(parameter)] = Find(StringToHash(fullName));
+            (whenSet ? transitions : falseTransitions)[StringToHash(parameter)] = Find(StringToHash(fullName));
         }
 
         State Find(int hash)
@@ -96,9 +98,10 @@ namespace UnityEngine
         public void SetBool(int id, bool value)
         {
             values[id] = value ? 1f : 0f;
-            if (value && transitions.ContainsKey(id) && current != transitions[id])
+            State s;
+            if ((value ? transitions : falseTransitions).TryGetValue(id, out s) && current != s)
             {
-                Enter(transitions[id]);
+                Enter(s);
             }
         }
 

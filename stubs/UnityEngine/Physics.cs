@@ -1,6 +1,6 @@
 // Stand-in for Unity's physics (not Unity itself): colliders are axis-aligned boxes; there is no
-// solver, no gravity and no push-out: a moving body only stops at a static collider's face.
-// Queries and contact messages work over those boxes.
+// solver and no push-out: a moving body falls with gravity and only stops at a static collider's
+// face. Queries and contact messages work over those boxes.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -68,6 +68,7 @@ namespace UnityEngine
     {
         public Vector3 velocity;
         public bool isKinematic;
+        public bool useGravity = true;
         public Vector3 centerOfMass;
 
         public Vector3 position
@@ -114,6 +115,7 @@ namespace UnityEngine
     public static class Physics
     {
         public const int AllLayers = -1;
+        public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
 
         internal static IEnumerable<Collider> Colliders()
         {
@@ -225,13 +227,17 @@ namespace UnityEngine
             touching.Clear();
         }
 
-        // One physics step: bodies move, then overlapping pairs get their messages.
+        // One physics step: bodies fall and move, then overlapping pairs get their messages.
         internal static void Step()
         {
             List<Collider> all = Colliders().ToList();
             List<Collider> statics = all.Where(s => !s.isTrigger && s.attachedRigidbody == null).ToList();
             foreach (Rigidbody r in Host.SceneObjects().Where(g => g.activeInHierarchy).Select(g => g.rigidbody).Where(r => r != null).ToList())
             {
+                if (!r.isKinematic && r.useGravity)
+                {
+                    r.velocity += gravity * Time.deltaTime;
+                }
                 Vector3 move = (r.moveTo.HasValue ? r.moveTo.Value - r.position : Vector3.zero) + (r.isKinematic ? Vector3.zero : r.velocity * Time.deltaTime);
                 r.moveTo = null;
                 for (int i = 0; i < 3 && !r.isKinematic; i++)
@@ -336,12 +342,12 @@ namespace UnityEngine
             b.gameObject.SendMessage(message, trigger ? (object)a : Contact(b, a), SendMessageOptions.DontRequireReceiver);
         }
 
-        // The contact seen by self: the point of the other's box nearest self's position, and the
+        // The contact seen by self: the point of the other's box nearest self's centre, and the
         // normal of the other's face nearest that point (x and y faces: the game is 2.5D).
         static Collision Contact(Collider self, Collider other)
         {
             Bounds b = other.bounds;
-            Vector3 p = b.ClosestPoint(self.transform.position);
+            Vector3 p = b.ClosestPoint(self.bounds.center);
             Vector3[] normals = { Vector3.up, Vector3.down, Vector3.right, Vector3.left };
             float[] gaps = { b.max.y - p.y, p.y - b.min.y, b.max.x - p.x, p.x - b.min.x };
             int best = Array.IndexOf(gaps, gaps.Min());

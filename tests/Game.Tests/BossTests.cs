@@ -29,7 +29,12 @@ public class BossTests : SceneTest
         Assert.True(flashed);
         Assert.True(boss.body.activeSelf);
 
-        boss.trigger.SendMessage("OnThrowHit");
+        player.transform.position = new Vector3(35f, 0f, 0f);
+        Stat.NutCount = 1;
+        player.ApplyThrow();
+        player.HandleThrow();
+        Host.Frames(10);
+        Assert.Equal("1", BossPanel.self.hpLabel.text);
         Host.Seconds(1.1f);
         boss.SendMessage("OnExplode");
         Assert.Equal("0", BossPanel.self.hpLabel.text);
@@ -50,13 +55,18 @@ public class BossTests : SceneTest
     public void MinionsComeFromTheManagersPointsUpToTheLimit()
     {
         Level.Base();
-        Level.Boss<Boss01>(new Vector3(40f, 0f, 0f)).force = 0f;
+        Boss01 boss = Level.Boss<Boss01>(new Vector3(40f, 0f, 0f));
+        boss.force = 0f;
+        boss.jumpForce = 10;
         Level.Play();
         Host.Seconds(5.1f);
         Assert.Equal(1, Count("Monster(Clone)"));
-        float x = GameObject.Find("Monster(Clone)").transform.position.x;
-        Assert.True(Mathf.Abs(x - 60f) < 1f || Mathf.Abs(x - 70f) < 1f);
-        Host.Seconds(15f);
+        Transform minion = GameObject.Find("Monster(Clone)").transform;
+        Assert.True(Mathf.Abs(minion.position.x - 60f) < 1f || Mathf.Abs(minion.position.x - 70f) < 1f);
+        Assert.True(minion.position.y > 1.5f);
+        Host.Seconds(3f);
+        Assert.Equal(0f, minion.position.y, 3);
+        Host.Seconds(12f);
         Assert.Equal(2, Count("Monster(Clone)"));
     }
 
@@ -64,7 +74,7 @@ public class BossTests : SceneTest
     {
         GameObject wall = Level.Make("wall", new Vector3(x, 0f, 0f));
         wall.tag = "Wall";
-        Level.Box(wall, new Vector3(0f, 5.5f, 0f), new Vector3(1f, 9f, 4f));
+        Level.Box(wall, new Vector3(0f, 4.5f, 0f), new Vector3(1f, 9f, 4f));
     }
 
     static T WalkIntoAWall<T>(int direction) where T : BossBase, new()
@@ -94,6 +104,7 @@ public class BossTests : SceneTest
         Level.Base();
         Boss01 boss = Level.Boss<Boss01>(new Vector3(40f, 0f, 0f));
         boss.direction = -1;
+        boss.jumpForce = 10;
         TurnTrigger(37f);
         GameObject jump = Level.Make("jump", new Vector3(45f, 0f, 0f));
         jump.tag = "Jump";
@@ -104,7 +115,9 @@ public class BossTests : SceneTest
         Host.Seconds(1f);
         Assert.Equal(1, boss.direction);
         Host.Seconds(3f);
-        Assert.Equal(80f, boss.rigidbody.velocity.y);
+        Assert.True(boss.transform.position.y > 3f);
+        Host.Seconds(2f);
+        Assert.Equal(0f, boss.transform.position.y, 3);
     }
 
     [Fact]
@@ -218,6 +231,7 @@ public class BossTests : SceneTest
         Boss07 boss = Level.Boss<Boss07>(new Vector3(0f, -60f, 0f));
         boss.name = "boss 07";
         boss.transform.parent = holder.transform;
+        boss.rigidbody.useGravity = false;
         boss.fireBallPrefab = Level.Prefab("fireball", true);
         platform.AddComponent<Boss07Platform>();
         GameObject spot = Level.Make("spot", new Vector3(10f, 0f, 0f));
@@ -228,7 +242,9 @@ public class BossTests : SceneTest
         player.transform.position = new Vector3(-5f, 0f, 0f);
         Host.Frames(1);
         player.transform.position = new Vector3(10f, 0f, 0f);
-        Host.Seconds(1.1f);
+        Host.Frames(10);
+        Assert.InRange(boss.transform.position.y, -45f, -1f);
+        Host.Seconds(0.9f);
         Assert.Equal(new Vector3(10f, 0f, 0f), boss.transform.position);
         Assert.True(boss.GetComponentInChildren<Boss01Weapon>().collider.enabled);
         Host.Seconds(1f);

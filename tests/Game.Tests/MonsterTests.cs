@@ -34,6 +34,9 @@ public class MonsterTests : SceneTest
         Assert.True(monster.trigger.enabled);
         Assert.True(player.isBounce);
         Assert.Equal(score, Stat.Score);
+        monster.OnTurn();
+        Host.Seconds(5.1f);
+        Assert.Equal(-2f, monster.rigidbody.velocity.x, 3);
 
         monster.trigger.SendMessage("OnStepHit");
         Assert.False(monster.trigger.enabled);
@@ -46,17 +49,6 @@ public class MonsterTests : SceneTest
 
         monster.trigger.SendMessage("OnHit");
         Assert.Equal(score + 10, Stat.Score);
-    }
-
-    [Fact]
-    public void AThrowHitHurtsWithoutBouncingTheOneWhoThrew()
-    {
-        Level.Base();
-        Monster monster = Level.Monster(new Vector3(10f, 0f, 0f), 2);
-        PlayerControl player = Level.Play();
-        monster.trigger.SendMessage("OnThrowHit");
-        Assert.False(player.isBounce);
-        Assert.True(monster.GetComponentInChildren<Animator>().GetBool(Animator.StringToHash("IsHurt")));
     }
 
     [Fact]
@@ -85,6 +77,8 @@ public class MonsterTests : SceneTest
         Level.Play();
         monster.trigger.SendMessage("OnHeadHit");
         Assert.Equal(30f, monster.rigidbody.velocity.y);
+        Host.Seconds(7f);
+        Assert.Equal(0f, monster.transform.position.y, 3);
         GameState.state = eGameState.mission_complete;
         Host.Frames(1);
         Assert.False(monster.gameObject.activeSelf);
@@ -94,19 +88,28 @@ public class MonsterTests : SceneTest
     public void ResetBringsTheMonsterBackAndTheDebugKeysDriveIt()
     {
         Level.Base();
-        Monster monster = Level.Monster(new Vector3(10f, 0f, 0f));
+        Monster monster = Level.Monster(new Vector3(10f, 0f, 0f), 2);
         monster.gameObject.AddComponent<MonsterDebug>().debug = true;
+        Animator animator = monster.GetComponentInChildren<Animator>();
         Level.Play();
+        monster.trigger.SendMessage("OnStepHit");
         Host.PressKey(KeyCode.H);
         Host.Frames(1);
         Assert.False(monster.trigger.enabled);
+        Host.Seconds(1f);
 
         monster.transform.position = new Vector3(40f, 5f, 0f);
         monster.ResetState();
         Assert.Equal(new Vector3(10f, 0f, 0f), monster.transform.position);
         Assert.True(monster.trigger.enabled);
+        Assert.True(monster.monster.activeSelf);
+        Assert.False(monster.effect.activeSelf);
+        Assert.False(animator.GetBool(Animator.StringToHash("IsHitLeft")));
+        Assert.False(animator.GetBool(Animator.StringToHash("IsHurt")));
         Host.Frames(10);
         Assert.True(monster.transform.position.x > 10.2f);
+        monster.trigger.SendMessage("OnStepHit");
+        Assert.True(monster.trigger.enabled);
 
         Host.PressKey(KeyCode.T);
         Host.Frames(1);
@@ -115,10 +118,9 @@ public class MonsterTests : SceneTest
         Host.PressKey(KeyCode.D);
         Host.Frames(1);
         Assert.Equal(score + 10, Stat.Score);
-        monster.GetComponentInChildren<Animator>().SetBool(Animator.StringToHash("IsHurt"), true);
         Host.PressKey(KeyCode.R);
         Host.Frames(1);
-        Assert.Equal(Animator.StringToHash("Base Layer.Walk"), monster.GetComponentInChildren<Animator>().GetCurrentAnimatorStateInfo(0).nameHash);
+        Assert.Equal(Animator.StringToHash("Base Layer.Walk"), animator.GetCurrentAnimatorStateInfo(0).nameHash);
     }
 
     [Fact]
@@ -146,6 +148,12 @@ public class MonsterTests : SceneTest
         player.transform.position = new Vector3(10f, 0f, 0f);
         Host.Frames(1);
         Host.Frames(150);
+        Assert.False(crow.body.activeSelf);
+
+        player.transform.position = new Vector3(-20f, 0f, 0f);
+        Host.Frames(50);
+        player.transform.position = new Vector3(10f, 0f, 0f);
+        Host.Frames(110);
         Assert.False(crow.body.activeSelf);
 
         player.transform.position = new Vector3(-20f, 0f, 0f);

@@ -40,6 +40,7 @@ public class PlayerTests : SceneTest
         GameRecordUtil.SetInt("PetLevel1", 2);
         Level.Base(2);
         Level.Boss<Boss01>(new Vector3(60f, 0f, 0f));
+        Monster monster = Level.Monster(new Vector3(20f, 0f, 0f));
         Host.LoadScene();
         PlayerControl player = PlayerControl.self;
         Assert.Equal("Role2(Clone)", player.name);
@@ -54,6 +55,11 @@ public class PlayerTests : SceneTest
         Assert.True(Level.gameRunning.activeSelf);
         Assert.True(PlayPanel.self.throwButton.activeSelf);
         Assert.Equal("3", BossPanel.self.hpLabel.text);
+        Host.Frames(1);
+        Assert.Equal(5, PlayPanel.self.hearts.Count(h => h.activeSelf));
+        monster.OnHit();
+        Host.Frames(1);
+        Assert.Equal(Stat.Score.ToString(), PlayPanel.self.scoreLabel.text);
     }
 
     [Fact]
@@ -105,7 +111,7 @@ public class PlayerTests : SceneTest
     {
         Level.Base();
         GameObject body = Level.Make("crate", new Vector3(0f, 20f, 0f), null, Layer.backgroundIndex);
-        body.AddComponent<Rigidbody>();
+        body.AddComponent<Rigidbody>().useGravity = false;
         Level.Box(body, Vector3.zero, Vector3.one * 2f);
         PlayerControl player = Level.Play();
         player.transform.position = new Vector3(0f, 30f, 0f);
@@ -155,22 +161,26 @@ public class PlayerTests : SceneTest
     }
 
     [Fact]
-    public void ThrowLaunchesANutTheWayThePlayerFacesAndWithoutNutsOpensThePayPanel()
+    public void ThrowLaunchesANutTheWayThePlayerFacesThatHurtsAMonsterAndWithoutNutsOpensThePayPanel()
     {
         Level.Base();
+        Monster monster = Level.Monster(new Vector3(3f, 0f, 0f), 2);
+        monster.force = 0f;
         PlayerControl player = Level.Play();
         Stat.NutCount = 2;
         player.ApplyThrow();
         player.HandleThrow();
         Assert.Equal(1, Stat.NutCount);
         Assert.Equal("1", PlayPanel.self.nutLabel.text);
-        Assert.True(GameObject.Find("nut(Clone)").rigidbody.velocity.x > 0f);
+        Host.Frames(10);
+        Assert.Null(GameObject.Find("nut(Clone)"));
+        Assert.True(monster.GetComponentInChildren<Animator>().GetBool(Animator.StringToHash("IsHurt")));
+        Assert.False(player.isBounce);
 
         player.speed = -1f;
         Host.Frames(2);
         player.speed = 0f;
-        Object.Destroy(GameObject.Find("nut(Clone)"));
-        Host.Frames(1);
+        Host.Frames(5);
         player.ApplyThrow();
         player.HandleThrow();
         GameObject nut = GameObject.Find("nut(Clone)");
@@ -257,6 +267,8 @@ public class PlayerTests : SceneTest
 
         player.OnHeal(5);
         Assert.Equal(3, player.HP);
+        Host.Frames(1);
+        Assert.Equal(3, PlayPanel.self.hearts.Count(h => h.activeSelf));
         Host.Frames(60);
         player.OnHurt();
         Host.Frames(110);
@@ -286,8 +298,10 @@ public class PlayerTests : SceneTest
     {
         Level.Base();
         Monster monster = Level.Monster(new Vector3(30f, 0f, 0f));
-        monster.force = 0f;
-        ResurrectPoint point = Level.Respawn(new Vector3(5f, 0f, 0f), monster);
+        Monster gone = Level.Monster(new Vector3(34f, 0f, 0f));
+        monster.force = gone.force = 0f;
+        gone.deadFadeTime = 1f;
+        ResurrectPoint point = Level.Respawn(new Vector3(5f, 0f, 0f), gone, monster);
         Level.Make("tutorial", Vector3.zero).AddComponent<TutorialTrigger>();
         PlayerControl player = Level.Play();
         int relives = TmpRecordMgr.Instance.ReliveCount;
@@ -296,6 +310,8 @@ public class PlayerTests : SceneTest
         player.speed = 0f;
         Assert.Equal(point, ResurrectPoint.current);
         monster.OnHit();
+        gone.OnHit();
+        Host.Seconds(1.1f);
         player.OnHurt();
         player.Resurrect();
         Host.Frames(1);
