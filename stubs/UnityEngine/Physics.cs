@@ -240,10 +240,11 @@ namespace UnityEngine
                 }
                 Vector3 move = (r.moveTo.HasValue ? r.moveTo.Value - r.position : Vector3.zero) + (r.isKinematic ? Vector3.zero : r.velocity * Time.deltaTime);
                 r.moveTo = null;
+                List<Collider> own = all.Where(c => !c.isTrigger && c.gameObject == r.gameObject).ToList();
                 for (int i = 0; i < 3 && !r.isKinematic; i++)
                 {
                     float d = Get(move, i);
-                    foreach (Collider c in all.Where(c => !c.isTrigger && c.gameObject == r.gameObject))
+                    foreach (Collider c in own)
                     {
                         foreach (Collider s in statics)
                         {
