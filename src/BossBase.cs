@@ -107,6 +107,7 @@ public class BossBase : MonoBehaviour
 
     public virtual void OnDestroy()
     {
+        PlayerControl.gameStartOverEvent -= HandleBossEvent;
         UIManager.instance.ResetBossUI();
     }
 
@@ -265,10 +266,10 @@ public class BossBase : MonoBehaviour
     protected void CheckCapsule()
     {
         RaycastHit downHit;
-        // point1 is the bottom of the capsule axis and point2 is the top, so the cast covers the
-        // full height.
-        Vector3 point1 = transform.position + bossCollider.center + Vector3.up * -bossCollider.height * 0.5f;
-        Vector3 point2 = point1 + Vector3.up * bossCollider.height;
+        // point1 and point2 are the centres of the capsule's end spheres, so the cast covers the
+        // collider's full height and no more.
+        Vector3 point1 = transform.position + bossCollider.center + Vector3.up * (bossCollider.radius - bossCollider.height * 0.5f);
+        Vector3 point2 = point1 + Vector3.up * (bossCollider.height - 2f * bossCollider.radius);
         // With a platform below, the boss uses the normal monster layer; with a platform less than
         // 1 unit above, the flash layer, which presumably lets it pass up through.
         if (Physics.CapsuleCast(point1, point2, bossCollider.radius, Vector3.down, out downHit, 10) && downHit.transform.gameObject.layer == Layer.platformIndex)

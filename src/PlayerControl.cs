@@ -922,7 +922,8 @@ public class PlayerControl : MonoBehaviour {
 
 
     public void ApplyThrow() {
-        // No throws during the double jump.
+        // No throws during the double jump; with nuts, none until throwInterval has passed since the
+        // last.
         if (secondJumpTime > 0f || !isCanJumpOrThrow()) {
             return;
         }
@@ -932,7 +933,7 @@ public class PlayerControl : MonoBehaviour {
             // With no nuts the game is paused via timeScale 0 and the purchase panel shown;
             // nothing is thrown.
             Time.timeScale = 0f;
-        } else {
+        } else if (throwCD <= 0f) {
             isInThrow = true;
 
             animator.SetTrigger(throwHash);

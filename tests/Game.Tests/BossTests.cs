@@ -52,6 +52,31 @@ public class BossTests : SceneTest
     }
 
     [Fact]
+    public void ABossGoneBeforeTheGameStartShowsNoBossUI()
+    {
+        Level.Base();
+        Boss01 boss = Level.Boss<Boss01>(new Vector3(40f, 0f, 0f));
+        Host.LoadScene();
+        Object.Destroy(boss.gameObject);
+        Host.Frames(1);
+        PlayerControl.self.OnInitOver();
+        Assert.False(Level.bossUI.activeSelf);
+    }
+
+    [Fact]
+    public void ABossStandingOnAPlatformTakesTheMonsterLayer()
+    {
+        Level.Base();
+        Boss01 boss = Level.Boss<Boss01>(new Vector3(40f, 5f, 0f));
+        boss.force = 0f;
+        boss.gameObject.layer = Layer.monsterFlashIndex;
+        Level.Box(Level.Make("platform", new Vector3(40f, 4.5f, 0f), null, Layer.platformIndex), Vector3.zero, new Vector3(8f, 1f, 4f));
+        Level.Play();
+        Host.Frames(1);
+        Assert.Equal(Layer.monsterIndex, boss.gameObject.layer);
+    }
+
+    [Fact]
     public void MinionsComeFromTheManagersPointsUpToTheLimit()
     {
         Level.Base();
