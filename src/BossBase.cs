@@ -130,7 +130,7 @@ public class BossBase : MonoBehaviour
                 }
                 PlayerControl.self.transform.position = winCamera.transform.position;
 
-                TSingleton<TmpRecordMgr>.Instance.playerStat.Enemy++;
+                TmpRecordMgr.Instance.playerStat.Enemy++;
 
                 PlayerControl.self.GameComplete();
                 PlayPanel.self.GameComplete();
