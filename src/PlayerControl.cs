@@ -898,7 +898,7 @@ public class PlayerControl : MonoBehaviour {
         magnetTime -= Time.deltaTime;
         if (magnetTime < 0f) return;
 
-        Collider[] cols = Physics.OverlapSphere(tr.position, playerConfig.magnetRadius, (int)playerConfig.magnetLayer);
+        Collider[] cols = Physics.OverlapSphere(tr.position, playerConfig.magnetRadius, playerConfig.magnetLayer);
         if (cols.Length > 0) {
             for (int i = 0; i < cols.Length; i++) {
                 cols[i].SendMessage("OnMagnet", SendMessageOptions.DontRequireReceiver);
