@@ -1170,9 +1170,9 @@ public class PlayerControl : MonoBehaviour {
         pet = selfPet;
         selfPet.transform.parent = petPosition.transform;
         selfPet.SetActive(true);
-        selfPet.transform.localRotation = new Quaternion(0.0f, 0.0f, 0.0f, 1.0f);
-        selfPet.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
-        selfPet.transform.localPosition = new Vector3(0.0f, 0.0f, 0.0f);
+        selfPet.transform.localRotation = Quaternion.identity;
+        selfPet.transform.localScale = Vector3.one;
+        selfPet.transform.localPosition = Vector3.zero;
     }
 
     public void petControl() {
