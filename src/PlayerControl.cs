@@ -25,7 +25,7 @@ public class PlayerControl : MonoBehaviour {
     int slideTimeHash = Animator.StringToHash("SlideTime");
     int heightHash = Animator.StringToHash("Height");
     int yVelocityHash = Animator.StringToHash("Y_Velocity");
-    int isFlight = Animator.StringToHash("IsFlight");
+    int flightHash = Animator.StringToHash("IsFlight");
     int throwHash = Animator.StringToHash("DoThrow");
 
     int jumpNameHash = Animator.StringToHash("Base Layer.Jump");
@@ -987,7 +987,7 @@ public class PlayerControl : MonoBehaviour {
         if (flight.flightEnable) return;
 
         flight.flightEnable = true;
-        animator.SetBool(isFlight, true);
+        animator.SetBool(flightHash, true);
         animator.CrossFade(flightNameHash, 0.1f);
         // Flight turns the skin 90 degrees; FlightOver undoes exactly this, and both return early
         // if already in that mode, so the turns stay paired.
@@ -999,7 +999,7 @@ public class PlayerControl : MonoBehaviour {
         if (!flight.flightEnable) return;
 
         flight.flightEnable = false;
-        animator.SetBool(isFlight, false);
+        animator.SetBool(flightHash, false);
         roleSkin.transform.eulerAngles -= new Vector3(0, 90, 0);
 		PlayPanel.self.throwButton.SetActive(true);
     }
