@@ -1200,8 +1200,8 @@ public class PlayerControl : MonoBehaviour {
         audio.volume = GameRecordUtil.EffectVolumn;
     }
 
-    private void OnEffectChange(float obj) {
-        audio.volume = obj;
+    private void OnEffectChange(float volume) {
+        audio.volume = volume;
     }
 
     void OnDisable() {
