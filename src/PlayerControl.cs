@@ -851,14 +851,14 @@ public class PlayerControl : MonoBehaviour {
     }
 
 
-    public void OnBounce(float _force, Vector3 _derection, bool _fixed) {
+    public void OnBounce(float _force, Vector3 _direction, bool _fixed) {
         // A new bounce is ignored while one is still running.
         if (isBounce) {
             Debug.Log("player is onbounce already");
             return;
         }
         isBounceFixed = _fixed;
-        Vector3 bounceSpeed = _derection * _force;
+        bounceSpeed = _direction * _force;
         if (slideStopTime == 0f) {
             GameTools.PlayEff(audio, throwSound);
         }
@@ -867,7 +867,6 @@ public class PlayerControl : MonoBehaviour {
         isBounce = true;
         isJumping = true;
         jumpTime = 0f;
-        this.bounceSpeed = bounceSpeed;
         moveSpeed = bounceSpeed;
 
         if (attackStopTime < 0f && !flight.flightEnable) {
@@ -875,7 +874,7 @@ public class PlayerControl : MonoBehaviour {
         }
         if (_fixed) {
             // A fixed bounce sets speed to the sign of the direction's x; x must be nonzero.
-            speed = Convert.ToInt32(_derection.x / Mathf.Abs(_derection.x));
+            speed = Convert.ToInt32(_direction.x / Mathf.Abs(_direction.x));
         }
     }
 
