@@ -610,10 +610,10 @@ public class PlayerControl : MonoBehaviour {
         throwCD -= Time.deltaTime;
 
         attackStopTime -= Time.deltaTime;
-        const float attackAE = 0.1f;
+        const float attackEffectEndTime = 0.1f;
         animator.SetBool(attackHash, attackStopTime > 0f);
         // The attack effect shows only while more than 0.1 s of attack remains.
-        attackEffect.SetActive(attackStopTime > attackAE);
+        attackEffect.SetActive(attackStopTime > attackEffectEndTime);
 
         if (attackStopTime > 0f) {
             if (manAttackSound != null) {
